@@ -104,7 +104,7 @@ namespace AjaxControlToolkit.Installer {
         /// Tries the sources in a fixed order and returns the first non-blank result; an empty
         /// string means every source failed.
         /// </summary>
-        static string GetInstallDirFor(VsInstance vsInstance) {
+        internal static string GetInstallDirFor(VsInstance vsInstance) {
             string vsInstallDir = GetInstallDirFromSetupConfiguration(vsInstance);
             if(!string.IsNullOrWhiteSpace(vsInstallDir))
                 return vsInstallDir;
