@@ -17,7 +17,7 @@ namespace Tests
         readonly Process process;
         readonly StringBuilder output = new StringBuilder();
 
-        public ProgramRun(string fileName, string arguments)
+        public ProgramRun(string fileName, string arguments, string workingDirectory = null)
         {
             process = new Process
             {
@@ -27,8 +27,12 @@ namespace Tests
                     RedirectStandardInput = true,
                     RedirectStandardOutput = true,
                     RedirectStandardError = true,
+                    WorkingDirectory = workingDirectory ?? Environment.CurrentDirectory,
                 },
             };
+            // The SMTP stand-in's own OpenSSL settings, read from its folder.
+            if (File.Exists(Path.Combine(process.StartInfo.WorkingDirectory, "openssl.cnf")))
+                process.StartInfo.EnvironmentVariables["OPENSSL_CONF"] = "openssl.cnf";
             process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             process.Start();
@@ -46,12 +50,12 @@ namespace Tests
             return new ProgramRun("mono", "\"" + Built(exe) + "\" " + arguments);
         }
 
-        /// <summary>The stand-ins are built by their own projects beside this one.</summary>
+        /// <summary>The stand-ins are built by their own projects and run in their folders.</summary>
         public static ProgramRun Stub(string project, string arguments)
         {
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
             var dll = Directory.GetFiles(Path.Combine(root, "stubs", project, "bin"), project + ".dll", SearchOption.AllDirectories).First();
-            return new ProgramRun("dotnet", "\"" + dll + "\" " + arguments);
+            return new ProgramRun("dotnet", "\"" + dll + "\" " + arguments, Path.Combine(root, "stubs", project));
         }
 
         public string Output { get { lock (output) return output.ToString(); } }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data.SqlClient;
 
 
@@ -10,7 +11,7 @@ namespace notifier
     /// </summary>
     class Notifier
     {
-        const string c_ConnectionString = "Data Source=tcp:sql2k805.discountasp.net;Initial Catalog=<database-name>;User ID=<database-user>;Password=<database-password>;";
+        static readonly string c_ConnectionString = ConfigurationManager.ConnectionStrings["Notifications"].ConnectionString;
 
 
         static void Main(string[] args)
@@ -93,7 +94,7 @@ namespace notifier
             // address.
             Communications.EmailSender sender = new Communications.EmailSender();
 
-            sender.EmailServerName = "smtp.gmail.com";
+            sender.EmailServerName = ConfigurationManager.AppSettings["EmailServerName"];
             sender.FromEmailAddress = "sender@example.com";
             sender.MessageSubject = msg._MessageSubject;
             sender.MessageBody = msg._MessageBody;
