@@ -1,0 +1,3 @@
+using System.Web.UI;
+
+[assembly: WebResource("CALLAREL.Web.UI.WebControls.ElementOverlayBehavior.js", "text/javascript")]
