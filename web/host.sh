@@ -8,6 +8,9 @@ root=$(cd "$(dirname "$0")/.." && pwd)
 apps=/overlay:$root/002_CALLARELWebUIWebControls/example,/map:$root/003_GoogleMapV3WithCircle/src
 case "${1:-start}" in
 start)
+    # This machine reaches no maps provider: the map page loads the stand-in's script.
+    echo '<appSettings><add key="MapsScriptUrl" value="/stubs/MapsStub/maps.js" /></appSettings>' \
+        > "$root/003_GoogleMapV3WithCircle/src/Maps.config"
     fastcgi-mono-server4 /applications=$apps /socket=tcp:127.0.0.1:9000 > /tmp/ajaxparts-fastcgi.log 2>&1 &
     nginx -p "$root/" -c web/nginx.conf
     for i in $(seq 100); do
