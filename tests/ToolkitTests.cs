@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class TabContainerTests
+    public class ToolkitTests
     {
         [Fact]
         public void RendersAHeaderPerPanelAndShowsOnlyTheFirst()
@@ -25,6 +25,18 @@ namespace Tests
             Assert.Matches("<span class=\"ajax__tab_tab ajax__tab_active\"[^>]*>First</span><span class=\"ajax__tab_tab\"[^>]*>Second</span>", page);
             Assert.Matches("<div>\\s*<p>First content</p>\\s*</div>", page);
             Assert.Matches("<div style=\"display:none;\">\\s*<p>Second content</p>", page);
+        }
+
+        [Fact]
+        public void UploadCompleteHandlersAttachAndAreCalled()
+        {
+            object completedBy = null;
+            EventAjaxFileUploadOnComplete onComplete = null;
+            onComplete += (sender, file) => completedBy = sender;
+
+            onComplete("uploader", null);
+
+            Assert.Equal("uploader", completedBy);
         }
     }
 }
