@@ -11,7 +11,6 @@ namespace ChatServer
     {
         TcpListener tcpListener;
         int ClientCount = 0;
-        StreamWriter writeStream;
         Thread listenThread;
 
         public Server()
@@ -54,9 +53,8 @@ namespace ChatServer
 
             tcpClients[clientIndex] = (TcpClient)client;
             NetworkStream clientStream = tcpClients[clientIndex].GetStream();
-            // writeStream is a field, so each new connection replaces the stream that every echo
-            // writes to.
-            writeStream = new StreamWriter(clientStream);
+            // Each connection has its own writer, so an echo goes back to the client that sent it.
+            StreamWriter writeStream = new StreamWriter(clientStream);
 
             byte[] message = new byte[4096];
             int bytesRead;
