@@ -8,30 +8,44 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Part 008 against the stand-ins: the SMTP one on the sender's default port 587 (the
+    /// The stand-ins of part 008's tests: the SMTP one on the sender's default port 587 (the
     /// certificate made by stubs/SmtpStub/make-certificate.sh), the SQL Server one with its
     /// shipped data.
     /// </summary>
-    public class CommunicationsTests : IDisposable
+    public sealed class MailServers : IDisposable
     {
-        readonly string folder = Path.Combine(Path.GetTempPath(), "communications-" + Guid.NewGuid());
-        readonly string mail;
-        readonly ProgramRun smtp, sql;
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "communications-" + Guid.NewGuid());
+        public readonly ProgramRun Smtp, Sql;
 
-        public CommunicationsTests()
+        public MailServers()
         {
-            mail = Path.Combine(folder, "mail");
-            smtp = ProgramRun.Stub("SmtpStub", "587 \"" + mail + "\" localhost.pfx");
-            sql = ProgramRun.Stub("SqlServerStub", "14330 notifications.json");
+            Smtp = ProgramRun.Stub("SmtpStub", "587 \"" + Path.Combine(Folder, "mail") + "\" localhost.pfx");
+            Sql = ProgramRun.Stub("SqlServerStub", "14330 notifications.json");
             ProgramRun.WaitForListener(587);
             ProgramRun.WaitForListener(14330);
         }
 
         public void Dispose()
         {
-            smtp.Dispose();
-            sql.Dispose();
-            Directory.Delete(folder, true);
+            Smtp.Dispose();
+            Sql.Dispose();
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    public class CommunicationsTests : IClassFixture<MailServers>
+    {
+        readonly string folder, mail;
+        readonly ProgramRun smtp, sql;
+
+        public CommunicationsTests(MailServers servers)
+        {
+            folder = servers.Folder;
+            mail = Path.Combine(folder, "mail");
+            smtp = servers.Smtp;
+            sql = servers.Sql;
+            foreach (var file in Directory.GetFiles(mail))
+                File.Delete(file);
         }
 
         string[] Received()

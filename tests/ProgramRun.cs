@@ -12,7 +12,7 @@ namespace Tests
     /// Starts a built program as a user would (mono for the net48 parts, dotnet for the net10.0
     /// stand-ins) and collects what it prints.
     /// </summary>
-    sealed class ProgramRun : IDisposable
+    public sealed class ProgramRun : IDisposable
     {
         readonly Process process;
         readonly StringBuilder output = new StringBuilder();
@@ -89,6 +89,8 @@ namespace Tests
         {
             if (!process.HasExited)
                 process.Kill();
+            // Its ports are free again once it has exited.
+            process.WaitForExit();
             process.Dispose();
         }
     }
