@@ -15,11 +15,13 @@ namespace Tests
     public sealed class MailServers : IDisposable
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "communications-" + Guid.NewGuid());
+        public readonly string Mail;
         public readonly ProgramRun Smtp, Sql;
 
         public MailServers()
         {
-            Smtp = ProgramRun.Stub("SmtpStub", "587 \"" + Path.Combine(Folder, "mail") + "\" localhost.pfx");
+            Mail = Path.Combine(Folder, "mail");
+            Smtp = ProgramRun.Stub("SmtpStub", "587 \"" + Mail + "\" localhost.pfx");
             Sql = ProgramRun.Stub("SqlServerStub", "14330 notifications.json");
             ProgramRun.WaitForListener(587);
             ProgramRun.WaitForListener(14330);
@@ -35,23 +37,19 @@ namespace Tests
 
     public class CommunicationsTests : IClassFixture<MailServers>
     {
-        readonly string folder, mail;
-        readonly ProgramRun smtp, sql;
+        readonly MailServers servers;
 
         public CommunicationsTests(MailServers servers)
         {
-            folder = servers.Folder;
-            mail = Path.Combine(folder, "mail");
-            smtp = servers.Smtp;
-            sql = servers.Sql;
-            foreach (var file in Directory.GetFiles(mail))
+            this.servers = servers;
+            foreach (var file in Directory.GetFiles(servers.Mail))
                 File.Delete(file);
         }
 
         string[] Received()
         {
             Thread.Sleep(500);
-            return Directory.GetFiles(mail).OrderBy(f => f).Select(File.ReadAllText).ToArray();
+            return Directory.GetFiles(servers.Mail).OrderBy(f => f).Select(File.ReadAllText).ToArray();
         }
 
         static EmailSender Sender(params string[] recipients)
@@ -72,7 +70,7 @@ namespace Tests
         [Fact]
         public void NotifierSendsOneMessagePerRecipientOfEachActiveNotification()
         {
-            string program = Path.Combine(folder, "notifier");
+            string program = Path.Combine(servers.Folder, "notifier");
             Directory.CreateDirectory(program);
             foreach (var file in new[] { "notifier.exe", "notifier.exe.config", "Communications.dll" })
                 File.Copy(ProgramRun.Built(file), Path.Combine(program, file));
@@ -93,13 +91,13 @@ namespace Tests
             Assert.All(messages.Take(2), m => Assert.Contains("The service is down for maintenance from 22:00 to 23:00.", m));
             Assert.Contains("Subject: Invoice ready", messages[2]);
             Assert.Contains("Your monthly invoice is ready.", messages[2]);
-            Assert.DoesNotContain("EXEC USP_NOTIFICATIONRECIPIENTS @NOTIFICATIONID=b5c6d7e8", sql.Output);
+            Assert.DoesNotContain("EXEC USP_NOTIFICATIONRECIPIENTS @NOTIFICATIONID=b5c6d7e8", servers.Sql.Output);
         }
 
         [Fact]
         public void SendsSubjectBodyRecipientsAndAttachmentOverStartTls()
         {
-            var attachment = Path.Combine(folder, "report.csv");
+            var attachment = Path.Combine(servers.Folder, "report.csv");
             File.WriteAllText(attachment, "quarter,total\nQ1,1200\n");
             var sender = Sender("ann@example.com", "bob@example.com");
             sender.AttachmentFiles.Add(attachment);
@@ -112,7 +110,7 @@ namespace Tests
             Assert.Contains("The report is attached.", message);
             Assert.Contains("name=report.csv", message);
             Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(attachment)), message);
-            Assert.Contains("Login accepted for sender@example.com", smtp.Output);
+            Assert.Contains("Login accepted for sender@example.com", servers.Smtp.Output);
         }
 
         [Fact]

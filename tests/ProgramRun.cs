@@ -80,8 +80,9 @@ namespace Tests
         public string Finish(int milliseconds = 20000)
         {
             process.StandardInput.Close();
-            process.WaitForExit(milliseconds);
-            process.WaitForExit();
+            // After a timed wait that saw the exit, the untimed one waits for the output to drain.
+            if (process.WaitForExit(milliseconds))
+                process.WaitForExit();
             return Output;
         }
 
