@@ -152,7 +152,7 @@ static class Program
             var ids = new List<Guid>();
             foreach (string name in new[] { "@NOTIFICATIONID", "@NOTIFICATIONSCHEDULEID" })
             {
-                Guid id;
+                Guid id = Guid.Empty;
                 if (!parameters.ContainsKey(name))
                 {
                     reply.Error(201, "Procedure or function '" + procedure + "' expects parameter '" + name + "', which was not supplied.");
@@ -163,7 +163,7 @@ static class Program
                     reply.Error(8169, "Conversion failed when converting from a character string to uniqueidentifier.");
                     return;
                 }
-                ids.Add(parameters[name] == null ? Guid.Empty : Guid.Parse(parameters[name]));
+                ids.Add(id);
             }
             reply.Result(new[] { "EMAILADDRESS", "MESSAGE_SUBJECT", "MESSAGE_BODY" }, new[] { false, false, false },
                 from n in data.Notifications
