@@ -19,8 +19,7 @@ namespace AjaxControlToolkit.Installer {
 
 
         public static void ConfigureNLog() {
-            // hh is the 12-hour clock with no AM or PM, so morning and evening times read alike.
-            var layout = @"${date:format=yyyy-MM-dd hh\:mm\:ss} | ${pad:padding=-5:inner=${level:uppercase=true}} | ${message} ${exception:format=tostring}";
+            var layout = @"${date:format=yyyy-MM-dd HH\:mm\:ss} | ${pad:padding=-5:inner=${level:uppercase=true}} | ${message} ${exception:format=tostring}";
             var fileTarget = new FileTarget() { Layout = layout, FileName = _logFileName };
             // Sends every level from Trace up to the file, so it must run before logging starts to
             // catch anything.
@@ -44,10 +43,10 @@ namespace AjaxControlToolkit.Installer {
         }
 
         /// <summary>
-        /// Only the message is logged, not the stack trace, at Error level.
+        /// Logged at Error level, the exception's stack trace and inner exceptions after the message.
         /// </summary>
         public static void Log(this Exception e, string title) {
-            _logger.Log(LogLevel.Error, $"{title}:{Environment.NewLine}{Environment.NewLine}{e.Message}{Environment.NewLine}");
+            _logger.Log(LogLevel.Error, e, $"{title}:{Environment.NewLine}{Environment.NewLine}{e.Message}{Environment.NewLine}");
         }
 
         static string AddCallingMethodName(string str, string methodName) {

@@ -24,8 +24,8 @@ namespace Communications
         {
             try
             {
-                MailMessage mail = new MailMessage();
-                SmtpClient smtp = new SmtpClient(EmailServerName);
+                using MailMessage mail = new MailMessage();
+                using SmtpClient smtp = new SmtpClient(EmailServerName);
 
                 mail.From = new MailAddress(FromEmailAddress);
                 mail.Subject = MessageSubject;
