@@ -5,12 +5,12 @@
 # Sites: /overlay/Default.aspx (002's example) and /map/ViewMap.aspx (003).
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
-apps=/overlay:$root/002_CALLARELWebUIWebControls/example,/map:$root/003_GoogleMapV3WithCircle/src
+apps=/overlay:$root/CALLAREL.Web.UI.WebControls/example,/map:$root/GoogleMapV3WithCircle
 case "${1:-start}" in
 start)
     # This machine reaches no maps provider: the map page loads the stand-in's script.
     echo '<appSettings><add key="MapsScriptUrl" value="/stubs/MapsStub/maps.js" /></appSettings>' \
-        > "$root/003_GoogleMapV3WithCircle/src/Maps.config"
+        > "$root/GoogleMapV3WithCircle/Maps.config"
     fastcgi-mono-server4 /applications=$apps /socket=tcp:127.0.0.1:9000 > /tmp/ajaxparts-fastcgi.log 2>&1 &
     nginx -p "$root/" -c web/nginx.conf
     for i in $(seq 100); do

@@ -1,8 +1,8 @@
 // Stand-in for the SQL Server that the notifier reads (a SQL Server cannot be had here). A small
 // TDS server on 127.0.0.1: it answers the client's pre-login (encryption not supported) and
-// accepts its login, then serves the two stored procedures of
-// 008_Communications/src/notifier/Notifications.sql from its own data, read at start from a JSON
-// file, by the same rules as that script. Any other request gets a TDS error.
+// accepts its login, then serves the two stored procedures of notifier/Notifications.sql from its
+// own data, read at start from a JSON file, by the same rules as that script. Any other request
+// gets a TDS error.
 //   dotnet SqlServerStub.dll <port> <data file>
 using System;
 using System.Collections.Generic;
