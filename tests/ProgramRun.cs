@@ -68,10 +68,15 @@ namespace Tests
             return Output.Contains(text);
         }
 
+        /// <summary>
+        /// Mono's GetActiveTcpListeners lists sockets in every state, so a closed connection of an
+        /// earlier test could pass for the listener: only a socket in the Listen state counts.
+        /// </summary>
         public static void WaitForListener(int port)
         {
             var watch = Stopwatch.StartNew();
-            while (!IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == port)
+            while (!IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                    .Any(c => c.State == TcpState.Listen && c.LocalEndPoint.Port == port)
                 && watch.ElapsedMilliseconds < 20000)
                 Thread.Sleep(50);
         }
