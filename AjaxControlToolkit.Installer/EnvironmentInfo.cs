@@ -138,8 +138,7 @@ namespace AjaxControlToolkit.Installer {
             string installationPath = instance.GetInstallationPath();
             // The product path is relative to the installation path, so its directory is joined
             // onto it to get the IDE folder.
-            string path = Path.Combine(installationPath, Path.GetDirectoryName(instance.GetProductPath()));
-            return path;
+            return Path.Combine(installationPath, Path.GetDirectoryName(instance.GetProductPath()));
         }
 
         static string GetInstallDirFromEnvVariable(Version version) {

@@ -53,7 +53,7 @@ namespace DynamicData.Layout {
             // Groups are ordered by the smallest Order among their columns, and columns by their
             // own Order. A group holding columns with Order 5 and 2 sorts as 2, ahead of a group
             // whose lowest Order is 3.
-            var columnGroups =
+            return
                 from c in columns
                 group c by c.DisplayAttribute.GetGroupName() into g
                 orderby Enumerable.Min(g, k => k.DisplayAttribute.GetOrder())
@@ -63,7 +63,6 @@ namespace DynamicData.Layout {
                               orderby k.DisplayAttribute.GetOrder()
                               select k.Column
                 };
-            return columnGroups;
         }
 
         /// <summary>
